@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Hidden during pause and after either match end. Shown again on resume.
+/// </summary>
+public class OnPauseDisable : MonoBehaviour, IMatchLoosed, IMatchWon
+{
+  private void Start()
+  {
+    Singleton<GameManager>.Instance.ObservePause(() => { gameObject.SetActive(false); }, () => { gameObject.SetActive(true); });
+  }
+
+  private void OnDestroy()
+  {
+    Singleton<GameManager>.Instance.UnobservePause(() => { gameObject.SetActive(false); }, () => { gameObject.SetActive(true); });
+  }
+
+  public void MatchLoosed()
+  {
+    gameObject.SetActive(false);
+  }
+
+  public void MatchWon()
+  {
+    gameObject.SetActive(false);
+  }
+}

@@ -1,0 +1,94 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Spawner : MonoBehaviour
+{
+    PathEditor path;
+    
+    public  EnemyGroupArrayElement[] enemiesToSpawn;
+
+    bool pause;
+    int currentIndex;
+
+    void Awake()
+    {
+        path = GetComponentInChildren<PathEditor>();
+
+        // Registers the number of groups this spawner will hand out, before any Start runs.
+        Singleton<WaveManager>.Instance.Observe(StartSpawnGroup,enemiesToSpawn.Length);
+    }
+    void Start()
+    {
+        // Pause and resume act on the group at currentIndex, the one being spawned now.
+        Singleton<GameManager>.Instance.ObservePause(() => 
+        {
+            pause = true;
+            enemiesToSpawn[currentIndex].group.pause = true;
+        },
+        () =>
+        {
+            pause = false;
+            enemiesToSpawn[currentIndex].group.pause = false;
+        });
+    }
+
+    private void OnDisable() 
+    {
+        Singleton<GameManager>.Instance.UnobservePause(() => 
+        {
+            pause = true;
+            enemiesToSpawn[currentIndex].group.pause = true;
+        },
+        () =>
+        {
+            pause = false;
+            enemiesToSpawn[currentIndex].group.pause = false;
+        });
+    }
+
+    private void OnDestroy() 
+    {
+        // The path is unparented so it survives this spawner's destruction, since enemies may
+        // still follow it.
+        path.transform.parent = null;
+        Singleton<WaveManager>.Instance.Unobserve(StartSpawnGroup);
+    }
+
+    #region Spawn
+        void StartSpawnGroup(int index,System.Action onCompletion)
+        {
+            // The coroutine is started before currentIndex is set, but it runs its first step at
+            // once, so that step still reads the previous index.
+            StartCoroutine(CoSpawnGroup(onCompletion));
+            currentIndex = index;
+        }
+
+        IEnumerator CoSpawnGroup(System.Action onCompletion)
+        {
+            // Once the groups are used up the completion callback still runs, so the wave manager
+            // is not left waiting, and the spawner removes itself.
+            if(currentIndex >= enemiesToSpawn.Length) 
+            {
+                onCompletion();
+                Destroy(this.gameObject);
+                yield break;
+            }
+
+            float cooldown = 0;
+
+            while(cooldown < enemiesToSpawn[currentIndex].delay)
+            {
+                cooldown += Time.deltaTime;
+                // Only frames spent outside pause add to the delay.
+                yield return new WaitWhile(()=>pause);
+                yield return null;
+            }
+            
+            yield return StartCoroutine(enemiesToSpawn[currentIndex].group.InstantiateGroup(path));
+
+            onCompletion();
+        }
+
+    #endregion
+}
