@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks what enemies and spells can damage.
+/// </summary>
+public interface IDamageable
+{
+}

@@ -1,0 +1,4 @@
+public interface IMatchLoosed
+{
+    void MatchLoosed();
+}

@@ -1,0 +1,4 @@
+public interface IMatchWon
+{
+    void MatchWon();
+}
