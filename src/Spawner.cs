@@ -21,30 +21,25 @@ public class Spawner : MonoBehaviour
     void Start()
     {
         // Pause and resume act on the group at currentIndex, the one being spawned now.
-        Singleton<GameManager>.Instance.ObservePause(() => 
-        {
-            pause = true;
-            enemiesToSpawn[currentIndex].group.pause = true;
-        },
-        () =>
-        {
-            pause = false;
-            enemiesToSpawn[currentIndex].group.pause = false;
-        });
+        Singleton<GameManager>.Instance.ObservePause(Pause, Resume);
+    }
+
+    void Pause()
+    {
+        pause = true;
+        enemiesToSpawn[currentIndex].group.pause = true;
+    }
+
+    void Resume()
+    {
+        pause = false;
+        enemiesToSpawn[currentIndex].group.pause = false;
     }
 
     private void OnDisable() 
     {
-        Singleton<GameManager>.Instance.UnobservePause(() => 
-        {
-            pause = true;
-            enemiesToSpawn[currentIndex].group.pause = true;
-        },
-        () =>
-        {
-            pause = false;
-            enemiesToSpawn[currentIndex].group.pause = false;
-        });
+        // The same method groups as in Start, so the handlers are removed.
+        Singleton<GameManager>.Instance.UnobservePause(Pause, Resume);
     }
 
     private void OnDestroy() 
@@ -58,19 +53,17 @@ public class Spawner : MonoBehaviour
     #region Spawn
         void StartSpawnGroup(int index,System.Action onCompletion)
         {
-            // The coroutine is started before currentIndex is set, but it runs its first step at
-            // once, so that step still reads the previous index.
-            StartCoroutine(CoSpawnGroup(onCompletion));
+            // currentIndex is set first: the coroutine runs its first step at once and reads it.
             currentIndex = index;
+            StartCoroutine(CoSpawnGroup(onCompletion));
         }
 
         IEnumerator CoSpawnGroup(System.Action onCompletion)
         {
-            // Once the groups are used up the completion callback still runs, so the wave manager
-            // is not left waiting, and the spawner removes itself.
+            // Once the groups are used up the spawner removes itself; its OnDestroy unregisters it,
+            // so the wave manager no longer waits for it.
             if(currentIndex >= enemiesToSpawn.Length) 
             {
-                onCompletion();
                 Destroy(this.gameObject);
                 yield break;
             }
