@@ -23,7 +23,7 @@ namespace UnityEngine
             foreach (var c in pendingStart.OrderBy(c => c.id).ToArray())
                 if (c.destroyed)
                     pendingStart.Remove(c);
-                else if (c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled))
+                else if (c.gameObject.activeInHierarchy && Enabled(c))
                 {
                     pendingStart.Remove(c);
                     c.started = true;
@@ -52,9 +52,12 @@ namespace UnityEngine
         {
             foreach (var go in GameObject.all.ToArray())
                 foreach (var c in go.components.ToArray())
-                    if (c.started && !c.destroyed && go.activeInHierarchy && (!(c is Behaviour b) || b.enabled))
+                    if (c.started && !c.destroyed && go.activeInHierarchy && Enabled(c))
                         Send(c, message);
         }
+
+        // Start, FixedUpdate and Update skip a behaviour that is not enabled.
+        static bool Enabled(Component c) => !(c is Behaviour b) || b.enabled;
 
         internal static void Send(Component c, string message, object argument = null)
         {

@@ -121,14 +121,11 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        static Collider[] Live() =>
-            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).ToArray();
-
         // The nearest hit, triggers included.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = ~0)
         {
             hitInfo = default;
-            foreach (var c in Live())
+            foreach (var c in Object.FindObjectsOfType<Collider>())
             {
                 float t = (layerMask & 1 << c.gameObject.layer) == 0 ? -1 : c.Hit(ray);
                 if (t >= 0 && t <= maxDistance)
@@ -141,7 +138,7 @@ namespace UnityEngine
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) =>
-            Live().Where(c => Vector3.Distance(c.Closest(position), position) < radius).ToArray();
+            Object.FindObjectsOfType<Collider>().Where(c => Vector3.Distance(c.Closest(position), position) < radius).ToArray();
 
         static bool Overlap(Collider a, Collider b)
         {
@@ -154,9 +151,9 @@ namespace UnityEngine
         // OnTriggerStay on the later ones, to the scripts on each collider's own object.
         internal static void Step()
         {
-            foreach (var body in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
+            foreach (var body in Object.FindObjectsOfType<Rigidbody>())
                 body.Step();
-            var colliders = Live();
+            var colliders = Object.FindObjectsOfType<Collider>();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
