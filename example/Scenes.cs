@@ -75,7 +75,7 @@ public static class Scenes
         var sensor = Make("Sensor", goblin, 0, 0, 2);
         Add<SphereCollider>(sensor, "radius", 1, "isTrigger", true);
         Add<SimilarsCollisionHandler>(sensor);
-        Add<EnemyPathFollowning>(goblin, "speed", 8);
+        Add<EnemyPathFollowning>(goblin, "speed", 8, "minDistance", 10);
         Add<EnemyBehaviour>(goblin, "hpMax", 20, "hit", new Hit { damage = 10, secondsBetweenHits = 1 },
             "deathParticle", Particle("GoblinDeath", prefabs), "gotHitParticle", Particle("GoblinHit", prefabs),
             "damageTexture", new Texture { name = "goblin-hit" });
@@ -86,7 +86,7 @@ public static class Scenes
         Particle("RootsB", rootParticle);
         var armageddon = Make("Armageddon", prefabs);
         Add<SphereCollider>(armageddon, "radius", 3, "isTrigger", true);
-        Add<ReversePathFollowing>(armageddon, "speed", 20, "rootTimeSeparation", 0.25f, "particle", rootParticle);
+        Add<ReversePathFollowing>(armageddon, "speed", 20, "minDistance", 10, "rootTimeSeparation", 0.25f, "particle", rootParticle);
 
         var spawners = Make("Spawners", root);
         MakeSpawner("North", spawners, new[] { new Vector3(0, 0, 80), new Vector3(0, 0, 40), Vector3.zero }, Group(1, goblin, goblin), Group(2, goblin));

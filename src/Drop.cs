@@ -27,15 +27,19 @@ public class Drop : MonoBehaviour, IMatchWon
     tree = GetComponent<TreeBehaviour>();
     resourceToShow.SetActive(false);
     StartCoroutine(DropOverTime());
-    Singleton<GameManager>.Instance.ObservePause(() => { pause = true; }, () => { pause = false; });
+    Singleton<GameManager>.Instance.ObservePause(Pause, Resume);
 
   }
 
   private void OnDisable()
   {
-    Singleton<GameManager>.Instance.UnobservePause(() => { pause = true; }, () => { pause = false; });
+    Singleton<GameManager>.Instance.UnobservePause(Pause, Resume);
     
   }
+
+  private void Pause() { pause = true; }
+  private void Resume() { pause = false; }
+
   public IEnumerator DropOverTime()
   {
     while (true)

@@ -20,6 +20,7 @@ public class EnemyBehaviour : DamageableMonoBehaviour,IMatchLoosed
     [SerializeField]
     Texture damageTexture;
     Texture oldTexture;
+    bool dead;
 
 
     public override void HandleDamage()
@@ -31,6 +32,10 @@ public class EnemyBehaviour : DamageableMonoBehaviour,IMatchLoosed
 
     public override void HandleDeath()
     {
+        // Runs once: a second hit in the same frame finds the enemy already dying.
+        if (dead)
+            return;
+        dead = true;
         // The SoundKeeper unparents itself before playing, so the death sound outlives this
         // object, which is destroyed right after.
         GetComponentInChildren<SoundKeeper>().PlayAndDestroy();
@@ -127,9 +132,10 @@ public class EnemyBehaviour : DamageableMonoBehaviour,IMatchLoosed
 
             Instantiate(gotHitParticle,this.transform.position,this.transform.rotation);
 
-            // The current texture is saved on every hit, so a hit landing during a flash saves the
-            // damage texture and can leave it in place.
-            oldTexture = childMeshMat.mainTexture;
+            // The current texture is saved unless a flash shows, so a hit landing during a flash
+            // keeps the enemy's own texture.
+            if (childMeshMat.mainTexture != damageTexture)
+                oldTexture = childMeshMat.mainTexture;
 
             childMeshMat.mainTexture = damageTexture;
 

@@ -36,8 +36,8 @@ public class EnemyPathFollowning : MonoBehaviour
     if (actualPointId < path.pathPoints.Count)
     {
       body.position = Vector3.MoveTowards(body.position, path.pathPoints[actualPointId].position, Time.deltaTime * speed);
-      // The arrival radius is a fixed 10 units.
-      if (DistanceFromReachingPoint() <= 10)
+      // The arrival radius is minDistance.
+      if (DistanceFromReachingPoint() <= minDistance)
       {
         // The clamp holds the index at the last point, so the enemy stays there once arrived.
         actualPointId = Mathf.Clamp(++actualPointId, 0, path.pathPoints.Count-1);

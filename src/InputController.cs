@@ -50,13 +50,16 @@ public class InputController : Singleton<InputController>
   void Start()
   {
     // The pause flag follows GameManager's pause and resume notifications.
-    Singleton<GameManager>.Instance.ObservePause(() => { pause = true; }, () => { pause = false; });
+    Singleton<GameManager>.Instance.ObservePause(Pause, Resume);
   }
 
   void OnDestroy()
   {
-    Singleton<GameManager>.Instance.UnobservePause(() => { pause = true; }, () => { pause = false; });
+    Singleton<GameManager>.Instance.UnobservePause(Pause, Resume);
   }
+
+  void Pause() { pause = true; }
+  void Resume() { pause = false; }
 
   public void DisableInputs()
   {

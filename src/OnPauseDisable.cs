@@ -7,13 +7,16 @@ public class OnPauseDisable : MonoBehaviour, IMatchLoosed, IMatchWon
 {
   private void Start()
   {
-    Singleton<GameManager>.Instance.ObservePause(() => { gameObject.SetActive(false); }, () => { gameObject.SetActive(true); });
+    Singleton<GameManager>.Instance.ObservePause(Hide, Show);
   }
 
   private void OnDestroy()
   {
-    Singleton<GameManager>.Instance.UnobservePause(() => { gameObject.SetActive(false); }, () => { gameObject.SetActive(true); });
+    Singleton<GameManager>.Instance.UnobservePause(Hide, Show);
   }
+
+  void Hide() { gameObject.SetActive(false); }
+  void Show() { gameObject.SetActive(true); }
 
   public void MatchLoosed()
   {

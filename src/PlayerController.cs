@@ -54,13 +54,15 @@ public class PlayerController : MonoBehaviour
         }
         
         manager.ObservePlayer(SetUIAbilities);
-        manager.ObservePause(() => pause = true,()=> pause = false);
+        manager.ObservePause(Pause,Resume);
     }
+
+    void Pause() { pause = true; }
+    void Resume() { pause = false; }
 
     private void OnDisable() {
         manager.UnobservePlayer(SetUIAbilities);
-        // The lambdas here are new instances, so they do not remove the ones added in Start.
-        manager.UnobservePause(() => pause = true,()=> pause = false);
+        manager.UnobservePause(Pause,Resume);
     }
 
     void Update()
@@ -200,8 +202,8 @@ public class PlayerController : MonoBehaviour
         {
 
             // The final spell is the one after the current index and is cast by the Arnageddon
-            // input; the next index must exist or the lookup throws.
-            if(Singleton<InputController>.Instance.Arnageddon && manager.HasRequiredResources(abilities[actualAbilityIndex + 1].cost) && abilities[index] == abilities[actualAbilityIndex + 1])
+            // input, when that next index exists.
+            if(Singleton<InputController>.Instance.Arnageddon && actualAbilityIndex + 1 < abilities.Length && manager.HasRequiredResources(abilities[actualAbilityIndex + 1].cost) && abilities[index] == abilities[actualAbilityIndex + 1])
             {
                 actualAbilityIndex++;
                 

@@ -35,13 +35,12 @@ public class ReversePathFollowing : MonoBehaviour
 
   void Update()
   {
-    if (actualPointId > 0)
+    if (actualPointId >= 0)
     {
       transform.position = Vector3.MoveTowards(transform.position, sas.pathPoints[actualPointId].position, Time.deltaTime * speed);
-      if (DistanceFromReachingPoint() <= 10)
+      if (DistanceFromReachingPoint() <= minDistance)
       {
-        // The test reads the value before the decrement, and that value is above zero here. A turn
-        // therefore always starts.
+        // The test reads the value before the decrement: no turn starts once point 0 is reached.
         if (actualPointId-- > 0)
           StartCoroutine(CoRotate());
       }
@@ -53,7 +52,7 @@ public class ReversePathFollowing : MonoBehaviour
   IEnumerator COspawnRoots()
   {
     // Spawning stops once point 0 is reached. Each particle is removed after 5 s.
-    while(actualPointId != 0)
+    while(actualPointId >= 0)
     {
       yield return new WaitForSeconds(rootTimeSeparation);
       Destroy(Instantiate(particle, transform.position, transform.rotation), 5f);
@@ -73,7 +72,8 @@ public class ReversePathFollowing : MonoBehaviour
   IEnumerator CoRotate()
   {
     Quaternion toRotation = Quaternion.LookRotation(ReachingPoint.position- transform.position);
-    while(Vector3.Distance(transform.rotation.eulerAngles, toRotation.eulerAngles) > 0.1f)
+    // The turn also ends once point 0 is reached, as there is no point left to face.
+    while(actualPointId >= 0 && Vector3.Distance(transform.rotation.eulerAngles, toRotation.eulerAngles) > 0.1f)
     {
       transform.rotation = Quaternion.Slerp(transform.rotation, toRotation, 0.1f);
       toRotation = Quaternion.LookRotation(ReachingPoint.position - transform.position);
@@ -85,7 +85,7 @@ public class ReversePathFollowing : MonoBehaviour
   private void OnTriggerEnter(Collider other)
   {
     // Nothing is killed after reaching point 0.
-    if(actualPointId != 0)
+    if(actualPointId >= 0)
     {
       EnemyBehaviour enemy = other.GetComponent<EnemyBehaviour>();
       if (enemy != null)

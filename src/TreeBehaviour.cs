@@ -117,7 +117,7 @@ public class TreeBehaviour : DamageableMonoBehaviour
 	{
     HeartShow();
     // This is the health left in the current heart. Hp 60 of 100 with 4 hearts and count 3 gives
-    // -15: heart 3 hides and count drops to 2. At most one heart hides per call.
+    // -15: heart 3 hides, count drops to 2 and heart 2 is measured in turn.
     localbar = Hp - ((hpMax / numHeart) * count);
     if (localbar >= 1)
 			{
@@ -128,6 +128,7 @@ public class TreeBehaviour : DamageableMonoBehaviour
 		{
       heartList[count].SetActive(false);
       count--;
+      TreeHpMonitor();
     }	
 	}
   protected void HeartShow()

@@ -34,7 +34,7 @@ public class UIManager : MonoBehaviour, IMatchLoosed, IMatchWon
     manager = Singleton<GameManager>.Instance;
     manager.ObserveUI(UpdateTrees, UpdateResources, EnableOrDisable, StartChargeAbility);
 
-    manager.ObservePause(() => { SetPause(); }, () => { SetResume(); });
+    manager.ObservePause(SetPause, SetResume);
     Singleton<WaveManager>.Instance.ObserveUI(UpdateWave);
 
     blurPanel = Camera.main.transform.GetChild(0).gameObject;
@@ -49,7 +49,7 @@ public class UIManager : MonoBehaviour, IMatchLoosed, IMatchWon
   public void OnDisable()
   {
     manager.UnobserveUI(UpdateTrees, UpdateResources, EnableOrDisable, StartChargeAbility);
-    manager.UnobservePause(() => { SetPause(); }, () => { SetResume(); });
+    manager.UnobservePause(SetPause, SetResume);
     Singleton<WaveManager>.Instance.UnobserveUI(UpdateWave);
 
   }

@@ -150,6 +150,10 @@ public class JobTests
         Assert.Equal(2, Count(screen, "sound: goblin-death"));
         Assert.Contains(All<RootParticle>(), r => r.gameObject.name == "Root(Clone)");
         Assert.Equal(2, Count(screen, "enemy Goblin"));
+        // A goblin at the cherry tree is touched by both at once and dies once; Space again at once casts
+        // nothing; each runs on to its path's first point.
+        Play("level", "wait 5.2", "mouse 0 0", "key Mouse1", "wait 5.1", "key Mouse1", "wait 3", "key Space", "key Space", "wait 3.7");
+        Assert.Equal(new[] { "(0, 0, 70)", "(70, 0, 0)" }, All<ReversePathFollowing>().Select(r => r.transform.position.ToString()));
     }
 
     [Fact]
@@ -176,6 +180,10 @@ public class JobTests
         Assert.Contains("icon Thorns", screen);
         Assert.DoesNotContain("Esc: pausa", screen);
         Assert.NotEqual(enemies, Enemies(Play("wait 1")));
+        // With the HUD gone, a pause touches none of its objects and still stops the enemies.
+        Object.Destroy(All<UIManager>()[0].gameObject);
+        enemies = Enemies(Play("wait 0.1", "key Escape"));
+        Assert.Equal(enemies, Enemies(Play("wait 1")));
     }
 
     [Fact]

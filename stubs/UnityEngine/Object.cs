@@ -170,8 +170,11 @@ namespace UnityEngine
         static IEnumerable<Transform> Active(Transform t) =>
             new[] { t }.Concat(t.children.Where(c => c.gameObject.active).SelectMany(Active));
 
+        // A destroyed object throws when it is used, as in Unity.
         public void SetActive(bool value)
         {
+            if (destroyed)
+                throw new MissingReferenceException($"The object {name} has been destroyed but you are still trying to access it.");
             bool was = activeInHierarchy;
             active = value;
             if (was && !value)
@@ -179,6 +182,11 @@ namespace UnityEngine
             else if (!was && activeInHierarchy)
                 Engine.Wake(this);
         }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class Component : Object
