@@ -7,7 +7,7 @@ public class LifeBar : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		target = ((CameraControl)FindObjectOfType(typeof(CameraControl)) as CameraControl).transform;
+		target = FindObjectOfType<CameraControl>().transform;
 		
 	}
  

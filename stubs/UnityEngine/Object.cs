@@ -127,8 +127,7 @@ namespace UnityEngine
         static IEnumerable<Component> Found(Type type) =>
             GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(type.IsInstanceOfType);
 
-        public static Object FindObjectOfType(Type type) => Found(type).FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+        public static T FindObjectOfType<T>() where T : Object => Found(typeof(T)).OfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Found(typeof(T)).Cast<T>().ToArray();
     }
 
