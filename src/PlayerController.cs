@@ -100,7 +100,7 @@ public class PlayerController : MonoBehaviour
                     if(!partPlaying)
                     {
                         //disattivo il leaf
-                        hologram.gameObject.SetActive(false);
+                        hologram.SetActive(false);
 
                         // The planting effect is created once per hold, guarded by partPlaying.
                         part = Instantiate(treeSpawnPrefab,hitTransform.position,treeSpawnPrefab.transform.rotation);
@@ -132,7 +132,7 @@ public class PlayerController : MonoBehaviour
                 {
                     partPlaying = false;
                     Destroy(part);
-                    hologram.gameObject.SetActive(true);
+                    hologram.SetActive(true);
                     timer = 0;
                 }
 
