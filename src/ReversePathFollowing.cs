@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class ReversePathFollowing : MonoBehaviour
 {
-  public PathEditor sas;
+  public PathEditor path;
   public float rootTimeSeparation;
   public GameObject particle;
   
@@ -18,7 +18,7 @@ public class ReversePathFollowing : MonoBehaviour
   public float DefSpeed {get{return defSpeed;}}
   private int actualPointId;
   public int ReachingPointID { get { return actualPointId; } }
-  public Transform ReachingPoint { get { return sas.pathPoints[actualPointId]; } }
+  public Transform ReachingPoint { get { return path.pathPoints[actualPointId]; } }
   void Awake()
   {
     defSpeed = speed;
@@ -27,8 +27,8 @@ public class ReversePathFollowing : MonoBehaviour
   void Start()
   {
     // Starts at the last point, so the path needs at least one point.
-    actualPointId = sas.pathPoints.Count - 1;
-    transform.position = sas.pathPoints[actualPointId].position;
+    actualPointId = path.pathPoints.Count - 1;
+    transform.position = path.pathPoints[actualPointId].position;
     
     StartCoroutine(COspawnRoots());
   }
@@ -37,7 +37,7 @@ public class ReversePathFollowing : MonoBehaviour
   {
     if (actualPointId >= 0)
     {
-      transform.position = Vector3.MoveTowards(transform.position, sas.pathPoints[actualPointId].position, Time.deltaTime * speed);
+      transform.position = Vector3.MoveTowards(transform.position, path.pathPoints[actualPointId].position, Time.deltaTime * speed);
       if (DistanceFromReachingPoint() <= minDistance)
       {
         // The test reads the value before the decrement: no turn starts once point 0 is reached.
@@ -60,7 +60,7 @@ public class ReversePathFollowing : MonoBehaviour
   }
   public void setPath(PathEditor path)
   {
-    this.sas = path;
+    this.path = path;
   }
 
 
