@@ -25,7 +25,7 @@ public class EnemyBehaviour : DamageableMonoBehaviour,IMatchLoosed
 
     public override void HandleDamage()
     {
-        StartCoroutine(CoEnemyGotHIt());
+        StartCoroutine(CoEnemyGotHit());
         // Prints remaining health on every non-lethal hit.
         print(Hp);
     }
@@ -126,7 +126,7 @@ public class EnemyBehaviour : DamageableMonoBehaviour,IMatchLoosed
         }
 
     #endregion
-    IEnumerator CoEnemyGotHIt()
+    IEnumerator CoEnemyGotHit()
         {
             var childMeshMat = this.transform.GetChild(0).GetComponent<Renderer>().material;
 

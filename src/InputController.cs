@@ -41,7 +41,7 @@ public class InputController : Singleton<InputController>
   public bool CollectResource { get { return collectResource; } }
   public bool TreePlacement { get { return treePlacement; } }
   public bool PausePressed { get { return pausePressed; } }
-  public bool Arnageddon { get { return armageddon; } }
+  public bool Armageddon { get { return armageddon; } }
   public override void Awake()
   {
     base.Awake();

@@ -201,9 +201,9 @@ public class PlayerController : MonoBehaviour
         PlayerSpell Spell(int index)
         {
 
-            // The final spell is the one after the current index and is cast by the Arnageddon
+            // The final spell is the one after the current index and is cast by the Armageddon
             // input, when that next index exists.
-            if(Singleton<InputController>.Instance.Arnageddon && actualAbilityIndex + 1 < abilities.Length && manager.HasRequiredResources(abilities[actualAbilityIndex + 1].cost) && abilities[index] == abilities[actualAbilityIndex + 1])
+            if(Singleton<InputController>.Instance.Armageddon && actualAbilityIndex + 1 < abilities.Length && manager.HasRequiredResources(abilities[actualAbilityIndex + 1].cost) && abilities[index] == abilities[actualAbilityIndex + 1])
             {
                 actualAbilityIndex++;
                 
