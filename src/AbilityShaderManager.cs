@@ -8,16 +8,16 @@ public class AbilityShaderManager : MonoBehaviour
     private Texture colorTexture;
     [SerializeField]
     private Material matDef;
-    Image rnd;
+    Image image;
 
     private void Awake()
     {
-        rnd = GetComponent<Image>();
+        image = GetComponent<Image>();
         // A material copy lets each icon swap textures without changing the shared matDef.
-        rnd.material = Instantiate(matDef);
+        image.material = Instantiate(matDef);
        
-        rnd.material.SetTexture("_MainTex", greyTexture);
-        rnd.material.SetTexture("_HighTex", colorTexture);
+        image.material.SetTexture("_MainTex", greyTexture);
+        image.material.SetTexture("_HighTex", colorTexture);
     }
 
     /// <summary>
@@ -25,11 +25,11 @@ public class AbilityShaderManager : MonoBehaviour
     /// </summary>
     public void DisableAbility()
     {
-        rnd.material.SetTexture("_HighTex", greyTexture);
+        image.material.SetTexture("_HighTex", greyTexture);
     }
 
     public void EnableAbility()
     {
-        rnd.material.SetTexture("_HighTex", colorTexture);
+        image.material.SetTexture("_HighTex", colorTexture);
     }
 }
