@@ -11,7 +11,7 @@ public class CameraControl : MonoBehaviour
     public float cameraStep = 4;
     public float cameraSpeed = 0.1f;
     private float cameraFov;
-    private float cameraFovTemp;
+    private float zoomSpeed;
     private float fovToGo;
 
     public bool invert;
@@ -90,7 +90,7 @@ public class CameraControl : MonoBehaviour
         {
             // The Lerp factor is a fixed fraction per frame, not scaled by time, so the zoom speed
             // depends on frame rate and eases out near the target.
-            Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView,fovToGo,cameraFovTemp);
+            Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView,fovToGo,zoomSpeed);
             yield return null;
         }
 
@@ -129,10 +129,10 @@ public class CameraControl : MonoBehaviour
     }
 
 
-    public void ChangeCameraZoom(float fovToGo, float time)
+    public void ChangeCameraZoom(float fovToGo, float zoomSpeed)
     {
         this.fovToGo = fovToGo;
-        cameraFovTemp = time;
+        this.zoomSpeed = zoomSpeed;
         // As with rotation, earlier zoom coroutines keep running and chase the same shared target.
         StartCoroutine(CameraZoom());
     }
