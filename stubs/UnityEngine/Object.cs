@@ -127,7 +127,7 @@ namespace UnityEngine
         static IEnumerable<Component> Found(Type type) =>
             GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(type.IsInstanceOfType);
 
-        public static T FindObjectOfType<T>() where T : Object => Found(typeof(T)).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => Found(typeof(T)).Cast<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Found(typeof(T)).Cast<T>().ToArray();
     }
 
